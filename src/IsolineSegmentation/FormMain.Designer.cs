@@ -343,6 +343,7 @@ namespace IsolineSegmentation {
       this.propertyGrid1.Name = "propertyGrid1";
       this.propertyGrid1.Size = new System.Drawing.Size(213, 501);
       this.propertyGrid1.TabIndex = 0;
+      this.propertyGrid1.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(this.propertyGrid1_PropertyValueChanged);
       // 
       // FormMain
       // 

@@ -88,7 +88,7 @@ namespace IsolineSegmentation {
 
 				// The views are shared across tabs, so each algorithm object of the newly selected
 				// record pushes its data again.
-				foreach (MeshView.IMeshDisplay o in this.meshView1.MeshRecord.AlgorithmObjects) {
+				foreach (global::MeshView.IMeshDisplay o in this.meshView1.MeshRecord.AlgorithmObjects) {
 					o.SetData();
 				}
 			} else {
@@ -129,6 +129,11 @@ namespace IsolineSegmentation {
 
 		private void toolStripButtonRandomWalkSegmentation_Click(object sender, EventArgs e) {
 			this.CreateRandomWalkSegmenter();
+		}
+
+		// A Show flag or FieldIndex edited in the grid changes what the view draws.
+		private void propertyGrid1_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e) {
+			this.meshView1.Invalidate();
 		}
 
 		#endregion
@@ -177,13 +182,14 @@ namespace IsolineSegmentation {
 			if (this.meshView1.MeshRecord.Mesh == null)
 				return;
 
-			var options = new IsolineSegmenter2.Options();
+			var options = new IsolineSegmenter.Options();
 			var formInput = new FormInput(options);
 			// The dialog fills options in place, and a segmenter is built only on OK.
 			if (formInput.ShowDialog(this) == DialogResult.OK) {
-				var segmenter = new IsolineSegmenter2(this.meshView1.MeshRecord.Mesh, options);
+				var segmenter = new IsolineSegmenter(this.meshView1.MeshRecord.Mesh, options);
 				this.meshView1.MeshRecord.AlgorithmObjects.Add(segmenter);
 				this.meshView1.MeshRecord.IsolineSegmenter = segmenter;
+				this.meshView1.Invalidate();
 			}
 		}
 
@@ -205,6 +211,7 @@ namespace IsolineSegmentation {
 				}
 				meshRecord.AlgorithmObjects.Add(segmenter);
 				meshRecord.RandomWalkSegmenter = segmenter;
+				this.meshView1.Invalidate();
 			}
 		}
 

@@ -87,10 +87,11 @@ namespace IsolineSegmentation
         /// The order matters: curvature and concavity feed the matrix weights, and feature vertices
         /// must be flagged on the mesh before BuildMatrixA adds their constraint rows.
         /// </summary>
-        unsafe public IsolineSegmenter(Mesh mesh)
+        unsafe public IsolineSegmenter(Mesh mesh, Options options)
         {
             //------Feature vertex...
             this.mesh = mesh;
+            this.options = options;
             this.gaussianCurvature = ComputeGaussianCurvature();
             LinearNormalizeVector(gaussianCurvature);
 

@@ -25,7 +25,7 @@ namespace IsolineSegmentation
         /// <summary>
         /// Each algorithm kept here is created per mesh and displayed through AlgorithmObjects.
         /// </summary>
-        public IsolineSegmenter2 IsolineSegmenter { get; set; }
+        public IsolineSegmenter IsolineSegmenter { get; set; }
         public RandomWalkSegmenter RandomWalkSegmenter { get; set; }
         public MeshRecord(Mesh m)
         {

@@ -9,7 +9,7 @@ namespace IsolineSegmentation {
 
     #region public class RandomWalkSegmenter : MeshView.IMeshDisplay
     [TypeConverter(typeof(RandomWalkSegmenterConverter))]
-    public class RandomWalkSegmenter : MeshView.IMeshDisplay {
+    public class RandomWalkSegmenter : global::MeshView.IMeshDisplay {
         #region public class Options
         public class Options {
             public int NumOfFeatures { get; set; }
