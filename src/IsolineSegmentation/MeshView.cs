@@ -225,15 +225,17 @@ namespace IsolineSegmentation
         {
             Mesh m = meshRecord.Mesh;
             int nearest = -1;
-            double nearestDistance = double.MaxValue;
+            double nearestDistance = double.MaxValue, nearestDepth = double.MaxValue;
             for (int i = 0; i < m.VertexCount; i++)
             {
                 double wx, wy, wz;
                 Glu.gluProject(m.VertexPos[i * 3], m.VertexPos[i * 3 + 1], m.VertexPos[i * 3 + 2], modelView, projection, viewport, out wx, out wy, out wz);
                 double d = (wx - x) * (wx - x) + (wy - y) * (wy - y);
-                if (d < nearestDistance)
+                // Of vertices that project to the same point, the front one is taken.
+                if (d < nearestDistance || d == nearestDistance && wz < nearestDepth)
                 {
                     nearestDistance = d;
+                    nearestDepth = wz;
                     nearest = i;
                 }
             }
