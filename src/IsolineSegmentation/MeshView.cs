@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using MyGeometry;
@@ -34,7 +33,6 @@ namespace IsolineSegmentation
             this.Paint += this.MeshView_Paint;
         }
 
-        [Browsable(false)]
         public MeshRecord MeshRecord
         {
             get { return meshRecord; }
