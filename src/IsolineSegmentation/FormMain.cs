@@ -100,6 +100,9 @@ namespace IsolineSegmentation {
 		private void buttonCloseModel_Click(object sender, EventArgs e) {
 			if (this.tabControlMain.SelectedTab != null) {
 				this.tabControlMain.TabPages.Remove(this.tabControlMain.SelectedTab);
+				// Mono may keep SelectedIndex and raise no SelectedIndexChanged, so the view and
+				// the grid are handed the tab now selected here.
+				this.tabControlMain_SelectedIndexChanged(sender, e);
 			}
 		}
 

@@ -124,6 +124,7 @@ namespace IsolineSegmentation.Tests
 
             Call("buttonCloseModel_Click");
             Assert.Single(tabs.TabPages.Cast<TabPage>(), p => p.Tag == second);
+            Assert.Same(second, view.MeshRecord);
 
             // With the view empty, F8 and F9 open no dialog and add nothing.
             tabs.TabPages.Clear();
