@@ -190,6 +190,10 @@ namespace IsolineSegmentation {
 			// The dialog fills options in place, and a segmenter is built only on OK.
 			if (formInput.ShowDialog(this) == DialogResult.OK) {
 				var segmenter = new IsolineSegmenter(this.meshView1.MeshRecord.Mesh, options);
+				// As with the random-walk segmenter, the previous one is removed first.
+				if (this.meshView1.MeshRecord.IsolineSegmenter != null) {
+					this.meshView1.MeshRecord.AlgorithmObjects.Remove(this.meshView1.MeshRecord.IsolineSegmenter);
+				}
 				this.meshView1.MeshRecord.AlgorithmObjects.Add(segmenter);
 				this.meshView1.MeshRecord.IsolineSegmenter = segmenter;
 				this.meshView1.Invalidate();

@@ -643,8 +643,8 @@ namespace IsolineSegmentation
         }
 
         /// <summary>
-        /// Each field is scaled by NumOfIsoline and cut at the integer levels 1..NumOfIsoline−2.
-        /// For example, with 5 levels, cuts fall at field values 0.2, 0.4 and 0.6.
+        /// Each field is scaled by NumOfIsoline and cut at the integer levels 1..NumOfIsoline−1.
+        /// For example, with 5 levels, cuts fall at field values 0.2, 0.4, 0.6 and 0.8.
         /// </summary>
         private Vector3d[][] FindIsolines()
         {
@@ -657,7 +657,7 @@ namespace IsolineSegmentation
             {
                 isolines[i] = new List<Vector3d>();
                 // Levels 0 and NumOfIsoline are not included.
-                for (int j = 1; j < this.options.NumOfIsoline - 1; j++)//unit
+                for (int j = 1; j < this.options.NumOfIsoline; j++)//unit
                 {
                     for (int k = 0; k < numOfFaces; k++)//faces
                     {

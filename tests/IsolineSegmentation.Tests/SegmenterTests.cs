@@ -50,7 +50,7 @@ namespace IsolineSegmentation.Tests
         public void IsolineSegmenterLabelsEveryVertexAndFindsIsolines()
         {
             Mesh mesh = GeometryTests.Read(Dumbbell());
-            var options = new IsolineSegmenter.Options { NumOfFeatures = 4, NumOfIsoline = 5 };
+            var options = new IsolineSegmenter.Options { NumOfFeatures = 4, NumOfIsoline = 2 };
             var segmenter = new IsolineSegmenter(mesh, options);
 
             int[] segmentation = Field<int[]>(segmenter, "segmentation");
