@@ -967,6 +967,8 @@ namespace IsolineSegmentation
         }
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
+            if (destinationType == typeof(IsolineSegmenter) && value is IsolineSegmenter)
+                return value;
             if ((destinationType == typeof(System.String)) && (value is IsolineSegmenter))
             {
                 IsolineSegmenter uRect = (IsolineSegmenter)value;

@@ -765,8 +765,6 @@ namespace IsolineSegmentation {
     #region class RandomWalkSegmenterConverter : ExpandableObjectConverter
     public class RandomWalkSegmenterConverter : ExpandableObjectConverter {
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) {
-            // Reports that it can convert to RandomWalkSegmenter, but ConvertTo itself only
-            // handles string.
             if (destinationType == typeof(RandomWalkSegmenter)) {
                 return true;
             }
@@ -775,6 +773,9 @@ namespace IsolineSegmentation {
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType) {
+            if (destinationType == typeof(RandomWalkSegmenter) && value is RandomWalkSegmenter) {
+                return value;
+            }
             if (destinationType == typeof(string) && value is RandomWalkSegmenter) {
                 RandomWalkSegmenter segmenter = (RandomWalkSegmenter)value;
                 return segmenter.ToString();

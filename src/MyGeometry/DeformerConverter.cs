@@ -19,6 +19,8 @@ namespace MyGeometry
         }
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
+            if (destinationType == typeof(Deformer) && value is Deformer)
+                return value;
             if ((destinationType == typeof(System.String)) && (value is Deformer))
             {
                 Deformer rw = (Deformer)value;
