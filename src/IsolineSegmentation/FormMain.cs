@@ -119,7 +119,9 @@ namespace IsolineSegmentation {
 		}
 
 		private void buttonCopyOutputText_Click(object sender, EventArgs e) {
-			Clipboard.SetText(this.textBoxOutputText.Text);
+			// The clipboard takes no empty text, so there is nothing to copy then.
+			if (this.textBoxOutputText.Text.Length > 0)
+				Clipboard.SetText(this.textBoxOutputText.Text);
 		}
 
 		private void toolStripButtonAntialiasing_Click(object sender, EventArgs e) {
@@ -155,8 +157,12 @@ namespace IsolineSegmentation {
 				string filename = dialog.FileName;
 				string filename2 = Path.GetFileName(filename);
 				var sr = new System.IO.StreamReader(filename);
-				var mesh = new Mesh(sr);
-				sr.Close();
+				Mesh mesh;
+				try {
+					mesh = new Mesh(sr);
+				} finally {
+					sr.Close();
+				}
 
 				var meshRecord = new MeshRecord(mesh);
 				meshRecord.Filename = filename;

@@ -139,6 +139,7 @@ namespace IsolineSegmentation
                 }
                 solution[i] = xi;
             }
+            FreeSolver(solver);
             //-------------
             {
                 segmentation = new int[numOfVertex];
@@ -865,7 +866,7 @@ namespace IsolineSegmentation
         }
         private unsafe void DrawHarmonicField()
         {
-            if (this.gaussianCurvature == null)
+            if (this.gaussianCurvature == null || this.FieldIndex < 0 || this.FieldIndex >= this.solution.Length)
                 return;
             Mesh m = mesh;
 
@@ -912,7 +913,7 @@ namespace IsolineSegmentation
 
         private void DrawIsolines()
         {
-            if (this.Isolines == null)
+            if (this.Isolines == null || this.FieldIndex < 0 || this.FieldIndex >= this.Isolines.Length)
                 return;
             // Sets polygon mode to line and enables culling afterwards; other drawing depends on
             // this state.

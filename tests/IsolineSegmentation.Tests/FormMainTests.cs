@@ -78,6 +78,8 @@ namespace IsolineSegmentation.Tests
             Assert.Equal("ab" + Environment.NewLine, output.Text);
             Call("buttonClearOutputText_Click");
             Assert.Equal("", output.Text);
+            // Copying the empty output, right after Clear, is no error.
+            Call("buttonCopyOutputText_Click");
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using MyGeometry;
 using Xunit;
@@ -46,6 +47,22 @@ namespace IsolineSegmentation.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
+        [StructLayout(LayoutKind.Sequential)]
+        private struct MallocInfo
+        {
+            public UIntPtr Arena, Ordblks, Smblks, Hblks, Hblkhd, Usmblks, Fsmblks, Uordblks, Fordblks, Keepcost;
+        }
+
+        [DllImport("libc")]
+        private static extern MallocInfo mallinfo2();
+
+        // Native heap bytes in use, where the solver's factorization lives.
+        private static long NativeBytesInUse()
+        {
+            MallocInfo info = mallinfo2();
+            return (long)info.Uordblks.ToUInt64() + (long)info.Hblkhd.ToUInt64();
+        }
+
         [Fact]
         public void IsolineSegmenterLabelsEveryVertexAndFindsIsolines()
         {
@@ -63,6 +80,12 @@ namespace IsolineSegmentation.Tests
             Assert.Equal(4, Field<Vector3d[][]>(segmenter, "Isolines").Length);
             Assert.Contains(Field<Vector3d[][]>(segmenter, "Isolines"), line => line.Length > 0);
             Assert.True(segmenter.ShowSegmentation);
+
+            // Each run frees its solver: ten more runs leave no factorization (about 57 kB here) behind.
+            long before = NativeBytesInUse();
+            for (int i = 0; i < 10; i++)
+                new IsolineSegmenter(GeometryTests.Read(Dumbbell()), options);
+            Assert.True(NativeBytesInUse() - before < 200000);
         }
 
         [Fact]
