@@ -151,8 +151,7 @@ namespace IsolineSegmentation {
 			dialog.FileName = "";
 			dialog.Filter = "Wavefront Object File (*.obj)|*.obj|All files (*.*)|*.*";
 			dialog.CheckFileExists = true;
-			var dialogResult = dialog.ShowDialog(this);
-			if (dialogResult == DialogResult.OK) {
+			if (dialog.ShowDialog(this) == DialogResult.OK) {
 				// Read the Mesh object.
 				string filename = dialog.FileName;
 				string filename2 = Path.GetFileName(filename);

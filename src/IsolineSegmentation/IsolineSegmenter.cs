@@ -971,11 +971,7 @@ namespace IsolineSegmentation
             if (destinationType == typeof(IsolineSegmenter) && value is IsolineSegmenter)
                 return value;
             if ((destinationType == typeof(System.String)) && (value is IsolineSegmenter))
-            {
-                IsolineSegmenter uRect = (IsolineSegmenter)value;
-
-                return uRect.ToString();
-            }
+                return value.ToString();
             return base.ConvertTo(context, culture, value, destinationType);
         }
     }

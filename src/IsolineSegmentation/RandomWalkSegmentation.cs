@@ -151,7 +151,7 @@ namespace IsolineSegmentation {
             ccsATA = ccsA.MultiplyATA();
             // 初始化Solver
             solver = Factorization(ccsATA);
-            if (solver == (void*)0)
+            if (solver == null)
                 throw new Exception();
 
             #region 求解
@@ -441,8 +441,7 @@ namespace IsolineSegmentation {
 
         private SparseMatrix BuildMatrixA() {
             int numOfFaces = mesh.FaceCount;
-            int numOfRows = numOfFaces;
-            SparseMatrix m = new SparseMatrix(numOfRows, numOfRows);
+            SparseMatrix m = new SparseMatrix(numOfFaces, numOfFaces);
             for (int i = 0; i < numOfFaces; i++) {
                 double sum = 0.0;
                 for (int j = 0; j < 3; j++) {
@@ -504,8 +503,6 @@ namespace IsolineSegmentation {
                 int f1 = kvp.Value;
                 int of0 = f0 * 3;
                 int of1 = f1 * 3;
-                Vector3d n0 = new Vector3d(mesh.FaceNormal, of0);
-                Vector3d n1 = new Vector3d(mesh.FaceNormal, of1);
                 HashSet<int> set0 = new HashSet<int>();
                 HashSet<int> set1 = new HashSet<int>();
                 set0.Add(mesh.FaceIndex[of0]);
@@ -566,8 +563,6 @@ namespace IsolineSegmentation {
                 int of1 = f1 * 3;
                 int s1 = segmentation[f0];
                 int s2 = segmentation[f1];
-                Vector3d n0 = new Vector3d(mesh.FaceNormal, of0);
-                Vector3d n1 = new Vector3d(mesh.FaceNormal, of1);
                 HashSet<int> set0 = new HashSet<int>();
                 HashSet<int> set1 = new HashSet<int>();
                 set0.Add(mesh.FaceIndex[of0]);
@@ -777,8 +772,7 @@ namespace IsolineSegmentation {
                 return value;
             }
             if (destinationType == typeof(string) && value is RandomWalkSegmenter) {
-                RandomWalkSegmenter segmenter = (RandomWalkSegmenter)value;
-                return segmenter.ToString();
+                return value.ToString();
             }
 
             return base.ConvertTo(context, culture, value, destinationType);

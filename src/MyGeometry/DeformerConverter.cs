@@ -22,11 +22,7 @@ namespace MyGeometry
             if (destinationType == typeof(Deformer) && value is Deformer)
                 return value;
             if ((destinationType == typeof(System.String)) && (value is Deformer))
-            {
-                Deformer rw = (Deformer)value;
-
-                return rw.ToString();
-            }
+                return value.ToString();
             return base.ConvertTo(context, culture, value, destinationType);
         }
     }

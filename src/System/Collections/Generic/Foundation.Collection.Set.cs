@@ -31,7 +31,7 @@ namespace System.Collections.Generic
         public void Add(T element)
         {
             if (!items.ContainsKey(element))
-                items.Add(element, (byte)0);
+                items.Add(element, 0);
         }
         public bool Remove(T element)
         {
