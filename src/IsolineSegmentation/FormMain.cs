@@ -154,7 +154,7 @@ namespace IsolineSegmentation {
 			if (dialog.ShowDialog(this) == DialogResult.OK) {
 				// Read the Mesh object.
 				string filename = dialog.FileName;
-				string filename2 = Path.GetFileName(filename);
+				string shortFilename = Path.GetFileName(filename);
 				var sr = new System.IO.StreamReader(filename);
 				Mesh mesh;
 				try {
@@ -171,7 +171,7 @@ namespace IsolineSegmentation {
 				this.propertyGrid1.SelectedObject = meshRecord;
 
 				// Add this mesh in a new tab page.
-				var tabPage = new TabPage(filename2);
+				var tabPage = new TabPage(shortFilename);
 				tabPage.Tag = meshRecord;
 				this.tabControlMain.TabPages.Add(tabPage);
 				// Selecting the new tab raises SelectedIndexChanged, which assigns the same record

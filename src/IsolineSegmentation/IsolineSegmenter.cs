@@ -115,7 +115,7 @@ namespace IsolineSegmentation
 
             int numOfVertex = mesh.VertexCount;
             double[] b = new double[this.ccsA.RowSize];
-            double[] b2 = new double[this.ccsA.ColumnSize];
+            double[] atb = new double[this.ccsA.ColumnSize];
             this.solution = new double[this.options.NumOfFeatures][];
             for (int i = 0; i < this.options.NumOfFeatures; i++)
             {
@@ -131,11 +131,11 @@ namespace IsolineSegmentation
                 // featureVertices[i].
                 b[numOfVertex + i] = this.constraintConstant;
                 // Forms Aᵀb, the right-hand side of the normal equations.
-                this.ccsA.PreMultiply(b, b2);
+                this.ccsA.PreMultiply(b, atb);
 
-                fixed (double* px = xi, pb2 = b2)
+                fixed (double* px = xi, patb = atb)
                 {
-                    Solve(solver, px, pb2);
+                    Solve(solver, px, patb);
                 }
                 solution[i] = xi;
             }

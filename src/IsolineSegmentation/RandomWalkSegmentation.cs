@@ -156,23 +156,23 @@ namespace IsolineSegmentation {
 
             #region 求解
             int numOfFaces = mesh.FaceCount;
-            double[] X1 = new double[ccsA.RowSize];
-            double[] B = new double[ccsA.ColumnSize];
+            double[] b = new double[ccsA.RowSize];
+            double[] atb = new double[ccsA.ColumnSize];
             solution = new double[options.NumOfFeatures][];
             for (int i = 0; i < options.NumOfFeatures; i++) {
                 double[] result = new double[numOfFaces];
-                for (int j = 0; j < X1.Length; j++) {
-                    X1[j] = 0.0;
+                for (int j = 0; j < b.Length; j++) {
+                    b[j] = 0.0;
                 }
                 // The last NumOfFeatures rows of A are the constraint rows appended by
                 // BuildMatrixA, one per seed face in ascending face order. Putting
-                // constraintConstant in row i selects seed i, so B = A^T * X1 carries
+                // constraintConstant in row i selects seed i, so atb = A^T * b carries
                 // constraintConstant squared in that seed face's column and zero elsewhere.
                 int startRowIndex = ccsA.RowSize - options.NumOfFeatures;
-                X1[startRowIndex + i] = constraintConstant;
-                ccsA.PreMultiply(X1, B);
-                fixed (double* pResult = result, pB = B)
-                    Solve(solver, pResult, pB);
+                b[startRowIndex + i] = constraintConstant;
+                ccsA.PreMultiply(b, atb);
+                fixed (double* pResult = result, pAtb = atb)
+                    Solve(solver, pResult, pAtb);
                 solution[i] = result;
             }
             // The solver is freed here, so it cannot be reused after construction. The field keeps
