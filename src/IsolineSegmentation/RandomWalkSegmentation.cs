@@ -215,8 +215,8 @@ namespace IsolineSegmentation {
             }
             List<int> selected = new List<int>();
             // Farthest-point sampling: fv holds each vertex's distance to the nearest seed chosen
-            // so far, and the next seed is the vertex where fv is largest. If every fv is 0 or
-            // unreachable-infinite-free, maxIndex stays -1.
+            // so far, and the next seed is the vertex where fv is largest. If every fv is 0,
+            // maxIndex stays -1.
             for (int i = 0; i < options.NumOfFeatures; i++) {
                 selected.Add(r);
                 double[] v = null;
